@@ -1,0 +1,69 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using PharmaCommon.Models.MongoDb.DeviceCustomParamter;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.EntityFrameworkCore;
+using MongoDB.Driver;
+namespace PharmaCommon.Services.CustomParameterServices
+{
+    public class DeviceCustomParameterDailyService
+    {
+        private readonly IMongoCollection<CustomParameterDaily> _sqlQueryCollection;
+        public DeviceCustomParameterDailyService(IMongoDatabase database)
+        {
+            _sqlQueryCollection = database.GetCollection<CustomParameterDaily>("CustomParameterDaily");
+
+        }
+
+        public async Task Calculate(
+            long DeviceCustomParameterId,
+            double? DeviceCustomParameterValue)
+        {
+            DateTime? CurrentDate=DateTime.Now;
+            var ExistingDaily = _sqlQueryCollection.Find(x => x.Year==CurrentDate.Value.Year && x.Month == CurrentDate.Value.Month && x.Day == CurrentDate.Value.Day  && x.DeviceCustomParameterId == DeviceCustomParameterId).FirstOrDefault();
+
+            var NewValue = Convert.ToDouble(DeviceCustomParameterValue.Value);
+            if (ExistingDaily == null)
+            {
+                CustomParameterDaily p = new CustomParameterDaily();
+                p.DeviceCustomParameterId = DeviceCustomParameterId;
+                p.DateTime = CurrentDate;
+                p.Year = CurrentDate.Value.Year;
+                p.Month = CurrentDate.Value.Month;
+                p.Day = CurrentDate.Value.Day;
+                p.Count=1;
+                p.Sum=NewValue;
+                p.Avg=NewValue;
+                p.Min=NewValue;
+                p.Max=NewValue;
+                p.Variance=0;
+                p.StandardDeviation=0;
+                _sqlQueryCollection.InsertOne(p);
+            }
+            else
+            {
+                var NewCount = ExistingDaily.Count + 1;
+                var NewSum = ExistingDaily.Sum + NewValue;
+                var NewAvg = NewSum / NewCount;
+
+                var VarianceTemp = ExistingDaily.Variance * ExistingDaily.Count;
+                var NewVariance = VarianceTemp + ((NewValue - NewAvg) * (NewValue - ExistingDaily.Avg));
+
+                var NewStandardDeviation = Math.Sqrt(Convert.ToDouble(NewVariance / NewCount));
+                var CustomParameterDailyUpdate = Builders<CustomParameterDaily>.Update
+                .Set(x => x.Count, NewCount)
+                .Set(x => x.Sum, NewSum)
+                .Set(x => x.Avg, NewAvg) 
+                .Set(x => x.Min,  NewValue < ExistingDaily.Min ? NewValue : ExistingDaily.Min)
+                .Set(x => x.Max,  NewValue > ExistingDaily.Max ? NewValue : ExistingDaily.Max)
+                .Set(x => x.Variance,  NewVariance / NewCount)
+                .Set(x => x.StandardDeviation, NewStandardDeviation);  
+                _sqlQueryCollection.UpdateOne(x => x.Id == ExistingDaily.Id, CustomParameterDailyUpdate);
+            }
+
+        }
+
+
+    }
+}
