@@ -1,0 +1,11 @@
+#nullable disable
+using System.ComponentModel.DataAnnotations;
+
+namespace PharmaCommon.Models.Reporting
+{
+    public class ReportDevice
+    {
+        [Key]
+        public long Id { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+#nullable disable
+using System.ComponentModel.DataAnnotations;
+
+namespace PharmaCommon.Models.Reporting
+{
+    public class ReportDeviceParameter
+    {
+        [Key]
+        public long Id { get; set; }
+    }
+}
