@@ -425,10 +425,10 @@ public class CalculateDeviceCustomParameterUpdateService
                 var Currentvalues = new List<double>();
                 foreach (var id in CurrentIds)
                 {
-                    var monthly = await YearlyCollection.Find(x => x.DeviceParameterId == Convert.ToInt64(id))
+                    var current = await CurrentCollection.Find(x => x.DeviceParameterId == Convert.ToInt64(id))
                         .FirstOrDefaultAsync();
-                    if (monthly is not null)
-                        Currentvalues.Add(Convert.ToDouble(monthly.Avg));
+                    if (current is not null)
+                        Currentvalues.Add(Convert.ToDouble(current.Value));
                     else
                         Currentvalues.Add(0);
                 }
