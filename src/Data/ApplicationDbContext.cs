@@ -110,8 +110,8 @@ namespace PharmaCommon.Data
             // ApplicationUser needs the user key already configured.
             base.OnModelCreating(modelBuilder);
 
-            // Seed rows become part of the model and reach the database only through migrations.
-            // Nothing in this method runs against the database at startup.
+            // Seed rows become part of the model and reach the database when the program creates
+            // it at start (EnsureCreated). Nothing in this method runs against the database.
             SeedInitialData(modelBuilder);
         }
 

@@ -43,7 +43,7 @@ public static class TestHost
     public static IHost Services(Dictionary<string, string?> settings)
     {
         var builder = Host.CreateApplicationBuilder();
-        builder.Configuration.AddJsonFile("appsettings.json").AddInMemoryCollection(settings);
+        builder.Configuration.AddInMemoryCollection(settings);
         builder.Services.AddPharmaCommon(builder.Configuration);
         return builder.Build();
     }
