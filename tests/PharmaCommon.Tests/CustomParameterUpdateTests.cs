@@ -3,6 +3,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using Microsoft.Extensions.DependencyInjection;
+using MongoDB.Bson;
 using MongoDB.Driver;
 using PharmaCommon.Models.MongoDb;
 using PharmaCommon.Models.MongoDb.DeviceCustomParamter;
@@ -34,11 +35,26 @@ public class CustomParameterUpdateTests
             var created = DateTime.UtcNow.AddHours(-2);
             var (device, holdsId) = TestHost.AddCustomParameter(host, created);
             var mongo = host.Services.GetRequiredService<IMongoDatabase>();
-            // {1}*2+{2}: hourly 1*2+2 = 4, daily 2*2+1 = 5, monthly 3*2+0 = 6, yearly 3*2+1 = 7, current 4*2+1 = 9.
-            mongo.GetCollection<Hourly>("Hourly").InsertMany([new() { DeviceParameterId = 1, Avg = 1 }, new() { DeviceParameterId = 2, Avg = 2 }]);
-            mongo.GetCollection<Daily>("Daily").InsertMany([new() { DeviceParameterId = 1, Avg = 2 }, new() { DeviceParameterId = 2, Avg = 1 }]);
-            mongo.GetCollection<Monthly>("Monthly").InsertMany([new() { DeviceParameterId = 1, Avg = 3 }, new() { DeviceParameterId = 2, Avg = 0 }]);
-            mongo.GetCollection<Yearly>("Yearly").InsertMany([new() { DeviceParameterId = 1, Avg = 3 }, new() { DeviceParameterId = 2, Avg = 1 }]);
+            // Averages of device parameters 1 and 2 in the period that holds `at`, which the collection
+            // keys by the first `parts` of Year, Month, Day and Hour.
+            void Averages(string collection, int parts, DateTime at, double first, double second)
+            {
+                int[] period = [at.Year, at.Month, at.Day, at.Hour];
+                mongo.GetCollection<BsonDocument>(collection).InsertMany(new[] { (1L, first), (2L, second) }.Select(v =>
+                    new BsonDocument { { "DeviceParameterId", v.Item1 }, { "Avg", v.Item2 } }
+                        .AddRange(new[] { "Year", "Month", "Day", "Hour" }.Take(parts).Select((name, i) => new BsonElement(name, period[i])))));
+            }
+            // {1}*2+{2}: hourly 1*2+2 = 4 then 2*2+2 = 6, daily 2*2+1 = 5, monthly 3*2+0 = 6, yearly 3*2+1 = 7,
+            // current 4*2+1 = 9; last year's averages are not read.
+            var lastYear = created.AddYears(-1);
+            Averages("Hourly", 4, created, 1, 2);
+            Averages("Hourly", 4, created.AddHours(1), 2, 2);
+            Averages("Daily", 3, lastYear, 9, 9);
+            Averages("Daily", 3, created, 2, 1);
+            Averages("Monthly", 2, lastYear, 9, 9);
+            Averages("Monthly", 2, created, 3, 0);
+            Averages("Yearly", 1, lastYear, 9, 9);
+            Averages("Yearly", 1, created, 3, 1);
             mongo.GetCollection<CurrentValue>("CurrentValue").InsertMany([new() { DeviceParameterId = 1, Value = "4" }, new() { DeviceParameterId = 2, Value = "1" }]);
             mongo.GetCollection<CustomParameterCurrent>("CustomParameterCurrent").InsertOne(new() { DeviceCustomParameterId = device.Id, Value = "old" });
             mongo.GetCollection<CustomParameterHourly>("CustomParameterHourly").InsertOne(new() { DeviceCustomParameterId = device.Id, Year = 2000, Avg = 100 });
@@ -47,8 +63,8 @@ public class CustomParameterUpdateTests
                 await scope.ServiceProvider.GetRequiredService<CalculateDeviceCustomParameterUpdateService>().Calculate(device.CustomParameterId!.Value, created);
 
             var hourly = TestHost.All(mongo, "CustomParameterHourly");
-            Assert.True(hourly.Count >= 2);
-            Assert.All(hourly, h => Assert.Equal((4.0, created.Year), (h["Avg"].ToDouble(), h["Year"].ToInt32())));
+            Assert.Equal([4.0, 6.0], hourly.Take(2).Select(h => h["Avg"].ToDouble()));
+            Assert.All(hourly, h => Assert.Equal(created.Year, h["Year"].ToInt32()));
             Assert.Equal(5.0, Assert.Single(TestHost.All(mongo, "CustomParameterDaily"))["Avg"].ToDouble());
             Assert.Equal(6.0, Assert.Single(TestHost.All(mongo, "CustomParameterMonthly"))["Avg"].ToDouble());
             Assert.Equal(7.0, Assert.Single(TestHost.All(mongo, "CustomParameterYearly"))["Avg"].ToDouble());

@@ -1,4 +1,5 @@
 using System.Data;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using MongoDB.Driver;
 using PharmaCommon.Data;
@@ -92,7 +93,9 @@ public class CalculateDeviceCustomParameterUpdateService
                     var values = new List<double>();
                     foreach (var id in Ids)
                     {
-                        var hourly = await HourlyCollection.Find(x => x.DeviceParameterId == Convert.ToInt64(id))
+                        var hourly = await HourlyCollection.Find(x => x.DeviceParameterId == Convert.ToInt64(id) &&
+                                x.Year == HourlyCreatedDateTime.Value.Year && x.Month == HourlyCreatedDateTime.Value.Month &&
+                                x.Day == HourlyCreatedDateTime.Value.Day && x.Hour == HourlyCreatedDateTime.Value.Hour)
                             .FirstOrDefaultAsync();
                         if (hourly is not null)
                             values.Add(Convert.ToDouble(hourly.Avg));
@@ -104,7 +107,7 @@ public class CalculateDeviceCustomParameterUpdateService
                     var finalExpression = CustomParameterExpression;
                     for (int i = 0; i < Ids.Count; i++)
                     {
-                        finalExpression = finalExpression.Replace($"{{{Ids[i]}}}", $"({values[i]})"); // Adding parentheses for safety
+                        finalExpression = finalExpression.Replace($"{{{Ids[i]}}}", $"({values[i].ToString(CultureInfo.InvariantCulture)})"); // Adding parentheses for safety
                     }
                     // Remove spaces to avoid syntax issues
                     finalExpression = finalExpression.Replace(" ", "");
@@ -178,7 +181,9 @@ public class CalculateDeviceCustomParameterUpdateService
                     var values = new List<double>();
                     foreach (var id in Ids)
                     {
-                        var hourly = await DailyCollection.Find(x => x.DeviceParameterId == Convert.ToInt64(id))
+                        var hourly = await DailyCollection.Find(x => x.DeviceParameterId == Convert.ToInt64(id) &&
+                                x.Year == DailyCreatedDateTime.Value.Year && x.Month == DailyCreatedDateTime.Value.Month &&
+                                x.Day == DailyCreatedDateTime.Value.Day)
                             .FirstOrDefaultAsync();
                         if (hourly is not null)
                             values.Add(Convert.ToDouble(hourly.Avg));
@@ -190,7 +195,7 @@ public class CalculateDeviceCustomParameterUpdateService
                     var finalExpression = CustomParameterExpression;
                     for (int i = 0; i < Ids.Count; i++)
                     {
-                        finalExpression = finalExpression.Replace($"{{{Ids[i]}}}", $"({values[i]})"); // Adding parentheses for safety
+                        finalExpression = finalExpression.Replace($"{{{Ids[i]}}}", $"({values[i].ToString(CultureInfo.InvariantCulture)})"); // Adding parentheses for safety
                     }
                     // Remove spaces to avoid syntax issues
                     finalExpression = finalExpression.Replace(" ", "");
@@ -262,7 +267,8 @@ public class CalculateDeviceCustomParameterUpdateService
                     var values = new List<double>();
                     foreach (var id in Ids)
                     {
-                        var monthly = await MonthlyCollection.Find(x => x.DeviceParameterId == Convert.ToInt64(id))
+                        var monthly = await MonthlyCollection.Find(x => x.DeviceParameterId == Convert.ToInt64(id) &&
+                                x.Year == MonthlyCreatedDateTime.Value.Year && x.Month == MonthlyCreatedDateTime.Value.Month)
                             .FirstOrDefaultAsync();
                         if (monthly is not null)
                             values.Add(Convert.ToDouble(monthly.Avg));
@@ -274,7 +280,7 @@ public class CalculateDeviceCustomParameterUpdateService
                     var finalExpression = CustomParameterExpression;
                     for (int i = 0; i < Ids.Count; i++)
                     {
-                        finalExpression = finalExpression.Replace($"{{{Ids[i]}}}", $"({values[i]})"); // Adding parentheses for safety
+                        finalExpression = finalExpression.Replace($"{{{Ids[i]}}}", $"({values[i].ToString(CultureInfo.InvariantCulture)})"); // Adding parentheses for safety
                     }
                     // Remove spaces to avoid syntax issues
                     finalExpression = finalExpression.Replace(" ", "");
@@ -345,7 +351,8 @@ public class CalculateDeviceCustomParameterUpdateService
                     foreach (var id in Ids)
                     {
                         var monthly = await YearlyCollection
-                            .Find(x => x.DeviceParameterId == Convert.ToInt64(id)).FirstOrDefaultAsync();
+                            .Find(x => x.DeviceParameterId == Convert.ToInt64(id) &&
+                                       x.Year == YearlyCreatedDateTime.Value.Year).FirstOrDefaultAsync();
                         if (monthly is not null)
                             values.Add(Convert.ToDouble(monthly.Avg));
                         else
@@ -356,7 +363,7 @@ public class CalculateDeviceCustomParameterUpdateService
                     var finalExpression = CustomParameterExpression;
                     for (int i = 0; i < Ids.Count; i++)
                     {
-                        finalExpression = finalExpression.Replace($"{{{Ids[i]}}}", $"({values[i]})"); // Adding parentheses for safety
+                        finalExpression = finalExpression.Replace($"{{{Ids[i]}}}", $"({values[i].ToString(CultureInfo.InvariantCulture)})"); // Adding parentheses for safety
                     }
                     // Remove spaces to avoid syntax issues
                     finalExpression = finalExpression.Replace(" ", "");
@@ -439,7 +446,7 @@ public class CalculateDeviceCustomParameterUpdateService
                 {
                     currentFinalExpression =
                         currentFinalExpression.Replace($"{{{CurrentIds[i]}}}",
-                            $"({Currentvalues[i]})"); // Adding parentheses for safety
+                            $"({Currentvalues[i].ToString(CultureInfo.InvariantCulture)})"); // Adding parentheses for safety
                 }
 
                 // Remove spaces to avoid syntax issues
