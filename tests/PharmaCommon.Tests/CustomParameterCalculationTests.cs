@@ -19,6 +19,14 @@ public class CustomParameterCalculationTests
     public async Task HostedServiceComputesCurrentValueAlertsAndPeriods()
     {
         using var host = TestHost.Services(TestHost.Settings());
+        using (var scope = host.Services.CreateScope())
+        {
+            // A typo in an earlier custom parameter stops neither the run nor the ones after it.
+            var context = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
+            context.Database.EnsureCreated();
+            context.DeviceCustomParameters.Add(new() { Name = "Typo", CustomParameters = new() { Name = "Typo", Expression = "{1}*" } });
+            context.SaveChanges();
+        }
         var (device, holdsId) = TestHost.AddCustomParameter(host, DateTime.Now);
         var mongo = host.Services.GetRequiredService<IMongoDatabase>();
         mongo.GetCollection<CurrentValue>("CurrentValue").InsertMany(

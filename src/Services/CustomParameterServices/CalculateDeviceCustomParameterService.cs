@@ -12,6 +12,7 @@ using PharmaCommon.Models.MongoDb.DeviceCustomParamter;
 using PharmaCommon.Models.MongoDb;
 using System.Text.RegularExpressions;
 using System.Data;
+using System.Globalization;
 using System.Collections.Generic;
 using PharmaCommon.Models.MongoDb.DeviceParamter;
 using PharmaCommon.Models.Setting;
@@ -76,130 +77,137 @@ namespace PharmaCommon.Services.CustomParameterServices
 
                     foreach (var item in Ids)
                     {
-                        var CustomParamterId = _context.DeviceCustomParameters.Where(x => x.Id == item).Select(x => x.CustomParameterId).FirstOrDefault();
-                        if (CustomParamterId != null)
+                        try
                         {
-                            var Expression = _context.CustomParameters.Where(x => x.Id == CustomParamterId).Select(x => x.Expression).FirstOrDefault();
-
-                            if (Expression != null)
+                            var CustomParamterId = _context.DeviceCustomParameters.Where(x => x.Id == item).Select(x => x.CustomParameterId).FirstOrDefault();
+                            if (CustomParamterId != null)
                             {
+                                var Expression = _context.CustomParameters.Where(x => x.Id == CustomParamterId).Select(x => x.Expression).FirstOrDefault();
 
-                                MatchCollection matches = Regex.Matches(Expression, @"\{(\d+)\}");
-
-                                // Create a list of integers to store the extracted values
-                                List<int> extractedValues = matches.Cast<Match>().Select(m => int.Parse(m.Groups[1].Value)).ToList();
-
-                                List<double> answer = new List<double>();
-
-                                foreach (var Id in extractedValues)
+                                if (Expression != null)
                                 {
-                                    var a = currentValues.Find(x => x.DeviceParameterId == Convert.ToInt64(Id)).FirstOrDefault();
 
-                                    if (a != null)
+                                    MatchCollection matches = Regex.Matches(Expression, @"\{(\d+)\}");
+
+                                    // Create a list of integers to store the extracted values
+                                    List<int> extractedValues = matches.Cast<Match>().Select(m => int.Parse(m.Groups[1].Value)).ToList();
+
+                                    List<double> answer = new List<double>();
+
+                                    foreach (var Id in extractedValues)
                                     {
-                                        answer.Add(Convert.ToDouble(a.Value));
+                                        var a = currentValues.Find(x => x.DeviceParameterId == Convert.ToInt64(Id)).FirstOrDefault();
+
+                                        if (a != null)
+                                        {
+                                            answer.Add(Convert.ToDouble(a.Value));
+                                        }
+                                        else
+                                        {
+                                            answer.Add(0);
+                                        }
+                                    }
+
+
+                                    var temp = Expression;
+
+                                    for (int i = 0; i < extractedValues.Count; i++)
+                                    {
+                                        temp = temp.Replace("{" + extractedValues[i] + "}", "(" + answer[i].ToString(CultureInfo.InvariantCulture) + ")");
+                                    }
+
+                                    temp = temp.Replace(" ", "");
+
+
+                                    DataTable dt = new DataTable();
+
+                                    double? result = Convert.ToDouble(dt.Compute(temp, string.Empty));
+
+                                    var customParameterCurrent = customParameterCurrents.Find(x => x.DeviceCustomParameterId == Convert.ToInt64(item)).FirstOrDefault();
+                                    if (customParameterCurrent == null)
+                                    {
+
+                                        CustomParameterCurrent newCustomParameter =
+                                            new()
+                                            {
+                                                DeviceCustomParameterId = item,
+                                                Value = result.HasValue ? result.ToString() : null,
+                                            };
+
+                                        customParameterCurrents.InsertOne(newCustomParameter);
                                     }
                                     else
                                     {
-                                        answer.Add(0);
+                                        var filter = Builders<CustomParameterCurrent>.Filter.Eq(r => r.Id, customParameterCurrent.Id);
+                                        var update = Builders<CustomParameterCurrent>.Update.Set(r => r.Value, result.HasValue ? result.ToString() : null);
+
+                                        customParameterCurrents.UpdateOne(filter, update);
                                     }
-                                }
 
 
-                                var temp = Expression;
+                                    // alert notification process ================
+                                    var aleartActions = _context.AlertActions.Where(x => x.DeviceCustomParameterId == Convert.ToInt64(item)).ToList();
 
-                                for (int i = 0; i < extractedValues.Count; i++)
-                                {
-                                    temp = temp.Replace("{" + extractedValues[i] + "}", "(" + answer[i] + ")");
-                                }
-
-                                temp = temp.Replace(" ", "");
-
-
-                                DataTable dt = new DataTable();
-
-                                double? result = Convert.ToDouble(dt.Compute(temp, string.Empty));
-
-                                var customParameterCurrent = customParameterCurrents.Find(x => x.DeviceCustomParameterId == Convert.ToInt64(item)).FirstOrDefault();
-                                if (customParameterCurrent == null)
-                                {
-
-                                    CustomParameterCurrent newCustomParameter =
-                                        new()
-                                        {
-                                            DeviceCustomParameterId = item,
-                                            Value = result.HasValue ? result.ToString() : null,
-                                        };
-
-                                    customParameterCurrents.InsertOneAsync(newCustomParameter);
-                                }
-                                else
-                                {
-                                    var filter = Builders<CustomParameterCurrent>.Filter.Eq(r => r.Id, customParameterCurrent.Id);
-                                    var update = Builders<CustomParameterCurrent>.Update.Set(r => r.Value, result.HasValue ? result.ToString() : null);
-
-                                    customParameterCurrents.UpdateOne(filter, update);
-                                }
-
-
-                                // alert notification process ================
-                                var aleartActions = _context.AlertActions.Where(x => x.DeviceCustomParameterId == Convert.ToInt64(item)).ToList();
-
-                                foreach (var aa in aleartActions)
-                                {
-                                    string @operator = aa.ComparisonSymbol; 
-
-                                    double operand1 = Convert.ToDouble(aa.Value);
-                                    double operand2 = result ?? 0;
-
-                                    bool comparisonResult = false;
-
-                                    // Perform the comparison based on the operator
-                                    switch (@operator)
+                                    foreach (var aa in aleartActions)
                                     {
-                                        case "==":
-                                            comparisonResult = operand2 == operand1;
-                                            break;
-                                        case "!=":
-                                            comparisonResult = operand2 != operand1;
-                                            break;
-                                        case ">":
-                                            comparisonResult = operand2 > operand1;
-                                            break;
-                                        case "<":
-                                            comparisonResult = operand2 < operand1;
-                                            break;
-                                        case ">=":
-                                            comparisonResult = operand2 >= operand1;
-                                            break;
-                                        case "<=":
-                                            comparisonResult = operand2 <= operand1;
-                                            break;
-                                        default:
-                                            throw new InvalidOperationException("Unsupported comparison operator");
-                                    }
+                                        string @operator = aa.ComparisonSymbol; 
 
-                                    if (comparisonResult)
-                                    {
-                                        AlertNotification alertNotification = new()
+                                        double operand1 = Convert.ToDouble(aa.Value);
+                                        double operand2 = result ?? 0;
+
+                                        bool comparisonResult = false;
+
+                                        // Perform the comparison based on the operator
+                                        switch (@operator)
                                         {
-                                            AlertActionId = aa.Id,
-                                            ThresholdValue = result.ToString(),
-                                        };
+                                            case "==":
+                                                comparisonResult = operand2 == operand1;
+                                                break;
+                                            case "!=":
+                                                comparisonResult = operand2 != operand1;
+                                                break;
+                                            case ">":
+                                                comparisonResult = operand2 > operand1;
+                                                break;
+                                            case "<":
+                                                comparisonResult = operand2 < operand1;
+                                                break;
+                                            case ">=":
+                                                comparisonResult = operand2 >= operand1;
+                                                break;
+                                            case "<=":
+                                                comparisonResult = operand2 <= operand1;
+                                                break;
+                                            default:
+                                                throw new InvalidOperationException("Unsupported comparison operator");
+                                        }
 
-                                        aleartNotification.InsertOne(alertNotification);
+                                        if (comparisonResult)
+                                        {
+                                            AlertNotification alertNotification = new()
+                                            {
+                                                AlertActionId = aa.Id,
+                                                ThresholdValue = result.ToString(),
+                                            };
+
+                                            aleartNotification.InsertOne(alertNotification);
+                                        }
                                     }
+                                    // alert notification process ends ===========
+
+
+                                    deviceCustomParameterHourlyService.Calculate(item, result);
+                                    deviceCustomParameterDailyService.Calculate(item, result);
+                                    deviceCustomParameterMonthlyService.Calculate(item, result);
+                                    deviceCustomParameterYearlyService.Calculate(item, result);
+
                                 }
-                                // alert notification process ends ===========
-
-
-                                deviceCustomParameterHourlyService.Calculate(item, result);
-                                deviceCustomParameterDailyService.Calculate(item, result);
-                                deviceCustomParameterMonthlyService.Calculate(item, result);
-                                deviceCustomParameterYearlyService.Calculate(item, result);
 
                             }
-
+                        }
+                        catch (Exception ex)
+                        {
+                            Console.WriteLine($"Device custom parameter {item} not calculated: " + ex.Message);
                         }
 
 
@@ -209,6 +217,7 @@ namespace PharmaCommon.Services.CustomParameterServices
 
             catch (Exception ex)
             {
+                Console.WriteLine("Error occurred: " + ex.Message);
             }
         }
 

@@ -23,7 +23,7 @@ namespace PharmaCommon.Services.CustomParameterServices
             DateTime? CurrentDate=DateTime.Now;
             var ExistingDaily = _sqlQueryCollection.Find(x => x.Year==CurrentDate.Value.Year && x.Month == CurrentDate.Value.Month && x.Day == CurrentDate.Value.Day  && x.DeviceCustomParameterId == DeviceCustomParameterId).FirstOrDefault();
 
-            var NewValue = Convert.ToDouble(DeviceCustomParameterValue.Value);
+            var NewValue = Convert.ToDouble(DeviceCustomParameterValue);
             if (ExistingDaily == null)
             {
                 CustomParameterDaily p = new CustomParameterDaily();
