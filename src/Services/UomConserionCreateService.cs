@@ -50,6 +50,9 @@ namespace PharmaCommon.Services
 
                                     var secondRecordIOfUomConversion = db.UomConversions.Where(x => x.FromUomId == toUomId).FirstOrDefault();
 
+                                    if (firstRecordIOfUomConversion == null || secondRecordIOfUomConversion == null)
+                                        continue;
+
                                     long conversionRate = 1;
 
                                     double? thirdRecord = firstRecordIOfUomConversion.ConversionRate == null ? null : conversionRate / firstRecordIOfUomConversion.ConversionRate;
@@ -86,6 +89,7 @@ namespace PharmaCommon.Services
             }
             catch (Exception)
             {
+                throw;
             }
         }
     }

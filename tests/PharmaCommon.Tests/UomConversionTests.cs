@@ -2,6 +2,7 @@ using System.Net.Http.Json;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using PharmaCommon.Data;
@@ -22,7 +23,8 @@ public class UomConversionTests
         using var scope = program.Services.CreateScope();
         var context = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
         Uom kg = new() { Name = "Kilogram", Symbol = "kg" }, g = new() { Name = "Gram", Symbol = "g" }, lb = new() { Name = "Pound", Symbol = "lb" };
-        context.Uoms.AddRange(kg, g, lb);
+        Uom oz = new() { Name = "Ounce", Symbol = "oz" }; // no conversion yet: its pairs are left out
+        context.Uoms.AddRange(kg, g, lb, oz);
         context.SaveChanges();
         context.UomConversions.AddRange(
             new UomConversion { FromUomId = g.Id, ToUomId = kg.Id, ConversionRate = 1000, Value = 1 },
@@ -33,7 +35,7 @@ public class UomConversionTests
 
         for (var call = 0; call < 2; call++)
         {
-            await scope.ServiceProvider.GetRequiredService<UomConserionCreateService>().Action(kg.Id, [g.Id, lb.Id]);
+            await scope.ServiceProvider.GetRequiredService<UomConserionCreateService>().Action(kg.Id, [oz.Id, g.Id, lb.Id]);
 
             var conversions = context.UomConversions.AsNoTracking().ToList();
             Assert.Equal(4, conversions.Count);
@@ -43,6 +45,14 @@ public class UomConversionTests
             Assert.Equal(2.2046 / 1000, gToLb.Value!.Value, 9);
             Assert.Equal(1000 / 2.2046, lbToG.Value!.Value, 9);
         }
+
+        // A database error reaches the caller: here, a database that was never created.
+        using var bare = TestHost.Services(TestHost.Settings());
+        using var bareScope = bare.Services.CreateScope();
+        bareScope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext =
+            new DefaultHttpContext { Request = { Scheme = address.Scheme, Host = new HostString(address.Authority) } };
+        await Assert.ThrowsAsync<SqliteException>(() =>
+            bareScope.ServiceProvider.GetRequiredService<UomConserionCreateService>().Action(kg.Id, [g.Id, lb.Id]));
     }
 
     [Fact]
