@@ -29,67 +29,60 @@ namespace PharmaCommon.Services
 
         public async Task Action(long? FromUomId, long?[] ToUomIds)
         {
-            try
+            if (FromUomId != null && ToUomIds != null)
             {
-                if (FromUomId != null && ToUomIds != null)
+                foreach (var fromUomId in ToUomIds)
                 {
-                    foreach (var fromUomId in ToUomIds)
+                    foreach (var toUomId in ToUomIds)
                     {
-                        foreach (var toUomId in ToUomIds)
+                        if (fromUomId != toUomId)
                         {
-                            if (fromUomId != toUomId)
+                            using var scope = ScopeFactory.CreateScope();
+                            var db = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
+
+                            var UomConversion = db.UomConversions.Where(x => x.FromUomId == fromUomId && x.ToUomId == toUomId).FirstOrDefault();
+
+                            if (UomConversion == null)
                             {
-                                using var scope = ScopeFactory.CreateScope();
-                                var db = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
+                                var fromUomConversion = db.UomConversions.Where(x => x.FromUomId == fromUomId).FirstOrDefault();
 
-                                var UomConversion = db.UomConversions.Where(x => x.FromUomId == fromUomId && x.ToUomId == toUomId).FirstOrDefault();
+                                var toUomConversion = db.UomConversions.Where(x => x.FromUomId == toUomId).FirstOrDefault();
 
-                                if (UomConversion == null)
+                                if (fromUomConversion == null || toUomConversion == null)
+                                    continue;
+
+                                long conversionRate = 1;
+
+                                double? inverseFromRate = fromUomConversion.ConversionRate == null ? null : conversionRate / fromUomConversion.ConversionRate;
+
+                                double? convertedValue = inverseFromRate * toUomConversion.ConversionRate;
+
+                                var model = new
                                 {
-                                    var firstRecordIOfUomConversion = db.UomConversions.Where(x => x.FromUomId == fromUomId).FirstOrDefault();
+                                    Id = (long?)null,
+                                    FromUomId = fromUomId,
+                                    ToUomId = toUomId,
+                                    ConversionRate = conversionRate,
+                                    Value = convertedValue
+                                };
 
-                                    var secondRecordIOfUomConversion = db.UomConversions.Where(x => x.FromUomId == toUomId).FirstOrDefault();
+                                var url = BaseUrl + "/api/UomConversion/UomConversionCreateUpdate";
 
-                                    if (firstRecordIOfUomConversion == null || secondRecordIOfUomConversion == null)
-                                        continue;
-
-                                    long conversionRate = 1;
-
-                                    double? thirdRecord = firstRecordIOfUomConversion.ConversionRate == null ? null : conversionRate / firstRecordIOfUomConversion.ConversionRate;
-
-                                    double? fourthRecord = thirdRecord * secondRecordIOfUomConversion.ConversionRate;
-
-                                    var model = new
+                                using (var httpClient = HttpClientFactory.CreateClient())
+                                {
+                                    try
                                     {
-                                        Id = (long?)null,
-                                        FromUomId = fromUomId,
-                                        ToUomId = toUomId,
-                                        ConversionRate = 1,
-                                        Value = fourthRecord
-                                    };
-
-                                    var url = BaseUrl + "/api/UomConversion/UomConversionCreateUpdate";
-
-                                    using (var httpClient = HttpClientFactory.CreateClient())
+                                        await httpClient.PostAsJsonAsync(url, model);
+                                    }
+                                    catch (Exception ex)
                                     {
-                                        try
-                                        {
-                                            var dto = await httpClient.PostAsJsonAsync(url, model);
-                                        }
-                                        catch (Exception ex)
-                                        {
-                                            Console.WriteLine("Error occurred: " + ex.Message);
-                                        }
+                                        Console.WriteLine("Error occurred: " + ex.Message);
                                     }
                                 }
                             }
                         }
                     }
                 }
-            }
-            catch (Exception)
-            {
-                throw;
             }
         }
     }
