@@ -27,31 +27,14 @@ namespace PharmaCommon.Services.CustomParameterServices
 
         public CalculateDeviceCustomParameterService(IServiceScopeFactory scopeFactory)
         {
-            try
-            {
-                _scopeFactory = scopeFactory;
-
-            }
-
-            catch (Exception ex)
-            {
-
-            }
+            _scopeFactory = scopeFactory;
         }
 
         public Task StartAsync(CancellationToken cancellationToken)
         {
-            try
-            {
-                // Run the task every minute (you can adjust the interval)
-                _timer = new Timer(DoWork, null, TimeSpan.Zero, TimeSpan.FromMinutes(1));
-                return Task.CompletedTask;
-            }
-
-            catch (Exception)
-            {
-                throw;
-            }
+            // Run the task every minute (you can adjust the interval)
+            _timer = new Timer(DoWork, null, TimeSpan.Zero, TimeSpan.FromMinutes(1));
+            return Task.CompletedTask;
         }
 
         private void DoWork(object state)
@@ -60,29 +43,29 @@ namespace PharmaCommon.Services.CustomParameterServices
             {
                 using (var scope = _scopeFactory.CreateScope())
                 {
-                    var _context = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
+                    var context = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
 
-                    var _mongoDatabase = scope.ServiceProvider.GetRequiredService<IMongoDatabase>();
+                    var mongoDatabase = scope.ServiceProvider.GetRequiredService<IMongoDatabase>();
 
                     var deviceCustomParameterHourlyService = scope.ServiceProvider.GetRequiredService<DeviceCustomParameterHourlyService>();
                     var deviceCustomParameterDailyService = scope.ServiceProvider.GetRequiredService<DeviceCustomParameterDailyService>();
                     var deviceCustomParameterMonthlyService = scope.ServiceProvider.GetRequiredService<DeviceCustomParameterMonthlyService>();
                     var deviceCustomParameterYearlyService = scope.ServiceProvider.GetRequiredService<DeviceCustomParameterYearlyService>();
 
-                    List<long> Ids = _context.DeviceCustomParameters.Select(x => x.Id).ToList();
+                    List<long> Ids = context.DeviceCustomParameters.Select(x => x.Id).ToList();
 
-                    var aleartNotification = _mongoDatabase.GetCollection<AlertNotification>("AlertNotification");
-                    var customParameterCurrents = _mongoDatabase.GetCollection<CustomParameterCurrent>("CustomParameterCurrent");
-                    var currentValues = _mongoDatabase.GetCollection<CurrentValue>("CurrentValue");
+                    var alertNotifications = mongoDatabase.GetCollection<AlertNotification>("AlertNotification");
+                    var customParameterCurrents = mongoDatabase.GetCollection<CustomParameterCurrent>("CustomParameterCurrent");
+                    var currentValues = mongoDatabase.GetCollection<CurrentValue>("CurrentValue");
 
                     foreach (var item in Ids)
                     {
                         try
                         {
-                            var CustomParamterId = _context.DeviceCustomParameters.Where(x => x.Id == item).Select(x => x.CustomParameterId).FirstOrDefault();
-                            if (CustomParamterId != null)
+                            var CustomParameterId = context.DeviceCustomParameters.Where(x => x.Id == item).Select(x => x.CustomParameterId).FirstOrDefault();
+                            if (CustomParameterId != null)
                             {
-                                var Expression = _context.CustomParameters.Where(x => x.Id == CustomParamterId).Select(x => x.Expression).FirstOrDefault();
+                                var Expression = context.CustomParameters.Where(x => x.Id == CustomParameterId).Select(x => x.Expression).FirstOrDefault();
 
                                 if (Expression != null)
                                 {
@@ -96,11 +79,11 @@ namespace PharmaCommon.Services.CustomParameterServices
 
                                     foreach (var Id in extractedValues)
                                     {
-                                        var a = currentValues.Find(x => x.DeviceParameterId == Convert.ToInt64(Id)).FirstOrDefault();
+                                        var currentValue = currentValues.Find(x => x.DeviceParameterId == Id).FirstOrDefault();
 
-                                        if (a != null)
+                                        if (currentValue != null)
                                         {
-                                            answer.Add(Convert.ToDouble(a.Value));
+                                            answer.Add(Convert.ToDouble(currentValue.Value));
                                         }
                                         else
                                         {
@@ -123,7 +106,7 @@ namespace PharmaCommon.Services.CustomParameterServices
 
                                     double? result = Convert.ToDouble(dt.Compute(temp, string.Empty));
 
-                                    var customParameterCurrent = customParameterCurrents.Find(x => x.DeviceCustomParameterId == Convert.ToInt64(item)).FirstOrDefault();
+                                    var customParameterCurrent = customParameterCurrents.Find(x => x.DeviceCustomParameterId == item).FirstOrDefault();
                                     if (customParameterCurrent == null)
                                     {
 
@@ -146,9 +129,9 @@ namespace PharmaCommon.Services.CustomParameterServices
 
 
                                     // alert notification process ================
-                                    var aleartActions = _context.AlertActions.Where(x => x.DeviceCustomParameterId == Convert.ToInt64(item)).ToList();
+                                    var alertActions = context.AlertActions.Where(x => x.DeviceCustomParameterId == item).ToList();
 
-                                    foreach (var aa in aleartActions)
+                                    foreach (var aa in alertActions)
                                     {
                                         string @operator = aa.ComparisonSymbol; 
 
@@ -190,7 +173,7 @@ namespace PharmaCommon.Services.CustomParameterServices
                                                 ThresholdValue = result.ToString(),
                                             };
 
-                                            aleartNotification.InsertOne(alertNotification);
+                                            alertNotifications.InsertOne(alertNotification);
                                         }
                                     }
                                     // alert notification process ends ===========
@@ -223,26 +206,13 @@ namespace PharmaCommon.Services.CustomParameterServices
 
         public Task StopAsync(CancellationToken cancellationToken)
         {
-            try
-            {
-                _timer?.Change(Timeout.Infinite, 0);
-                return Task.CompletedTask;
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            _timer?.Change(Timeout.Infinite, 0);
+            return Task.CompletedTask;
         }
 
         public void Dispose()
         {
-            try
-            {
-                _timer?.Dispose();
-            }
-            catch (Exception ex)
-            {
-            }
+            _timer?.Dispose();
         }
     }
 }
