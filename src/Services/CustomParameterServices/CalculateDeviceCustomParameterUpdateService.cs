@@ -57,9 +57,9 @@ public class CalculateDeviceCustomParameterUpdateService
             .Select(x => x.Expression).FirstOrDefault();
         if (CustomParameterExpression is not null)
         {
-            var CustomParameterIds = context.DeviceCustomParameters.Where(x => x.CustomParameterId == CustomParameterId)
+            var DeviceCustomParameterIds = context.DeviceCustomParameters.Where(x => x.CustomParameterId == CustomParameterId)
                 .Select(x => x.Id).ToList();
-            foreach (var item in CustomParameterIds)
+            foreach (var item in DeviceCustomParameterIds)
             {
                 var CurrentDate = DateTime.UtcNow;
                 var HourlyCreatedDateTime = CreatedDateTime;
@@ -93,7 +93,7 @@ public class CalculateDeviceCustomParameterUpdateService
                     var values = new List<double>();
                     foreach (var id in Ids)
                     {
-                        var hourly = await HourlyCollection.Find(x => x.DeviceParameterId == Convert.ToInt64(id) &&
+                        var hourly = await HourlyCollection.Find(x => x.DeviceParameterId == id &&
                                 x.Year == HourlyCreatedDateTime.Value.Year && x.Month == HourlyCreatedDateTime.Value.Month &&
                                 x.Day == HourlyCreatedDateTime.Value.Day && x.Hour == HourlyCreatedDateTime.Value.Hour)
                             .FirstOrDefaultAsync();
@@ -181,12 +181,12 @@ public class CalculateDeviceCustomParameterUpdateService
                     var values = new List<double>();
                     foreach (var id in Ids)
                     {
-                        var hourly = await DailyCollection.Find(x => x.DeviceParameterId == Convert.ToInt64(id) &&
+                        var daily = await DailyCollection.Find(x => x.DeviceParameterId == id &&
                                 x.Year == DailyCreatedDateTime.Value.Year && x.Month == DailyCreatedDateTime.Value.Month &&
                                 x.Day == DailyCreatedDateTime.Value.Day)
                             .FirstOrDefaultAsync();
-                        if (hourly is not null)
-                            values.Add(Convert.ToDouble(hourly.Avg));
+                        if (daily is not null)
+                            values.Add(Convert.ToDouble(daily.Avg));
                         else
                             values.Add(0);
                     }
@@ -267,7 +267,7 @@ public class CalculateDeviceCustomParameterUpdateService
                     var values = new List<double>();
                     foreach (var id in Ids)
                     {
-                        var monthly = await MonthlyCollection.Find(x => x.DeviceParameterId == Convert.ToInt64(id) &&
+                        var monthly = await MonthlyCollection.Find(x => x.DeviceParameterId == id &&
                                 x.Year == MonthlyCreatedDateTime.Value.Year && x.Month == MonthlyCreatedDateTime.Value.Month)
                             .FirstOrDefaultAsync();
                         if (monthly is not null)
@@ -350,11 +350,11 @@ public class CalculateDeviceCustomParameterUpdateService
                     var values = new List<double>();
                     foreach (var id in Ids)
                     {
-                        var monthly = await YearlyCollection
-                            .Find(x => x.DeviceParameterId == Convert.ToInt64(id) &&
+                        var yearly = await YearlyCollection
+                            .Find(x => x.DeviceParameterId == id &&
                                        x.Year == YearlyCreatedDateTime.Value.Year).FirstOrDefaultAsync();
-                        if (monthly is not null)
-                            values.Add(Convert.ToDouble(monthly.Avg));
+                        if (yearly is not null)
+                            values.Add(Convert.ToDouble(yearly.Avg));
                         else
                             values.Add(0);
                     }
@@ -432,7 +432,7 @@ public class CalculateDeviceCustomParameterUpdateService
                 var Currentvalues = new List<double>();
                 foreach (var id in CurrentIds)
                 {
-                    var current = await CurrentCollection.Find(x => x.DeviceParameterId == Convert.ToInt64(id))
+                    var current = await CurrentCollection.Find(x => x.DeviceParameterId == id)
                         .FirstOrDefaultAsync();
                     if (current is not null)
                         Currentvalues.Add(Convert.ToDouble(current.Value));
@@ -478,39 +478,39 @@ public class CalculateDeviceCustomParameterUpdateService
                         UpdateDefinition);
                 }
 
-                var AlertActions = context.AlertActions.Where(x => x.DeviceCustomParameterId == Convert.ToInt64(item))
+                var AlertActions = context.AlertActions.Where(x => x.DeviceCustomParameterId == item)
                     .ToList();
                 foreach (var alertAction in AlertActions)
                 {
-                    string ActionOption = alertAction.ComparisonSymbol;
+                    string ComparisonSymbol = alertAction.ComparisonSymbol;
                     double Value = Convert.ToDouble(alertAction.Value);
                     double currentV = Convert.ToDouble(CurrentValue);
-                    bool actionOption = false;
-                    switch (ActionOption)
+                    bool comparisonResult = false;
+                    switch (ComparisonSymbol)
                     {
                         case "==":
-                            actionOption = currentV == Value;
+                            comparisonResult = currentV == Value;
                             break;
                         case "!=":
-                            actionOption = currentV != Value;
+                            comparisonResult = currentV != Value;
                             break;
                         case ">":
-                            actionOption = currentV > Value;
+                            comparisonResult = currentV > Value;
                             break;
                         case "<":
-                            actionOption = currentV < Value;
+                            comparisonResult = currentV < Value;
                             break;
                         case ">=":
-                            actionOption = currentV >= Value;
+                            comparisonResult = currentV >= Value;
                             break;
                         case "<=":
-                            actionOption = currentV <= Value;
+                            comparisonResult = currentV <= Value;
                             break;
                         default:
                             throw new InvalidOperationException("Unsupported comparison operator");
                     }
 
-                    if (actionOption)
+                    if (comparisonResult)
                     {
                         var AlertNotificationData = new AlertNotification
                         {
@@ -524,8 +524,7 @@ public class CalculateDeviceCustomParameterUpdateService
                         var Status = EmailService.SendEmail("alerts@mail.example", Subject, Message);
                         if (!Status)
                         {
-                            var FinalStatus =
-                                EmailService.SendEmail("alerts@mail.example", Subject, Message);
+                            EmailService.SendEmail("alerts@mail.example", Subject, Message);
                         }
                     }
                 }
