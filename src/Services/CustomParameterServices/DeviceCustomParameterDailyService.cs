@@ -9,10 +9,10 @@ namespace PharmaCommon.Services.CustomParameterServices
 {
     public class DeviceCustomParameterDailyService
     {
-        private readonly IMongoCollection<CustomParameterDaily> _sqlQueryCollection;
+        private readonly IMongoCollection<CustomParameterDaily> _collection;
         public DeviceCustomParameterDailyService(IMongoDatabase database)
         {
-            _sqlQueryCollection = database.GetCollection<CustomParameterDaily>("CustomParameterDaily");
+            _collection = database.GetCollection<CustomParameterDaily>("CustomParameterDaily");
 
         }
 
@@ -21,7 +21,7 @@ namespace PharmaCommon.Services.CustomParameterServices
             double? DeviceCustomParameterValue)
         {
             DateTime? CurrentDate=DateTime.Now;
-            var ExistingDaily = _sqlQueryCollection.Find(x => x.Year==CurrentDate.Value.Year && x.Month == CurrentDate.Value.Month && x.Day == CurrentDate.Value.Day  && x.DeviceCustomParameterId == DeviceCustomParameterId).FirstOrDefault();
+            var ExistingDaily = _collection.Find(x => x.Year==CurrentDate.Value.Year && x.Month == CurrentDate.Value.Month && x.Day == CurrentDate.Value.Day  && x.DeviceCustomParameterId == DeviceCustomParameterId).FirstOrDefault();
 
             var NewValue = Convert.ToDouble(DeviceCustomParameterValue);
             if (ExistingDaily == null)
@@ -39,7 +39,7 @@ namespace PharmaCommon.Services.CustomParameterServices
                 p.Max=NewValue;
                 p.Variance=0;
                 p.StandardDeviation=0;
-                _sqlQueryCollection.InsertOne(p);
+                _collection.InsertOne(p);
             }
             else
             {
@@ -47,19 +47,19 @@ namespace PharmaCommon.Services.CustomParameterServices
                 var NewSum = ExistingDaily.Sum + NewValue;
                 var NewAvg = NewSum / NewCount;
 
-                var VarianceTemp = ExistingDaily.Variance * ExistingDaily.Count;
-                var NewVariance = VarianceTemp + ((NewValue - NewAvg) * (NewValue - ExistingDaily.Avg));
+                var OldVarianceSum = ExistingDaily.Variance * ExistingDaily.Count;
+                var NewVarianceSum = OldVarianceSum + ((NewValue - NewAvg) * (NewValue - ExistingDaily.Avg));
 
-                var NewStandardDeviation = Math.Sqrt(Convert.ToDouble(NewVariance / NewCount));
+                var NewStandardDeviation = Math.Sqrt(Convert.ToDouble(NewVarianceSum / NewCount));
                 var CustomParameterDailyUpdate = Builders<CustomParameterDaily>.Update
                 .Set(x => x.Count, NewCount)
                 .Set(x => x.Sum, NewSum)
                 .Set(x => x.Avg, NewAvg) 
                 .Set(x => x.Min,  NewValue < ExistingDaily.Min ? NewValue : ExistingDaily.Min)
                 .Set(x => x.Max,  NewValue > ExistingDaily.Max ? NewValue : ExistingDaily.Max)
-                .Set(x => x.Variance,  NewVariance / NewCount)
+                .Set(x => x.Variance,  NewVarianceSum / NewCount)
                 .Set(x => x.StandardDeviation, NewStandardDeviation);  
-                _sqlQueryCollection.UpdateOne(x => x.Id == ExistingDaily.Id, CustomParameterDailyUpdate);
+                _collection.UpdateOne(x => x.Id == ExistingDaily.Id, CustomParameterDailyUpdate);
             }
 
         }

@@ -9,10 +9,10 @@ namespace PharmaCommon.Services.CustomParameterServices
 {
     public class DeviceCustomParameterHourlyService
     {
-        private readonly IMongoCollection<CustomParameterHourly> _sqlQueryCollection;
+        private readonly IMongoCollection<CustomParameterHourly> _collection;
         public DeviceCustomParameterHourlyService(IMongoDatabase database)
         {
-            _sqlQueryCollection = database.GetCollection<CustomParameterHourly>("CustomParameterHourly");
+            _collection = database.GetCollection<CustomParameterHourly>("CustomParameterHourly");
 
         }
 
@@ -21,7 +21,7 @@ namespace PharmaCommon.Services.CustomParameterServices
             double? DeviceCustomParameterValue)
         {
             DateTime? CurrentDate=DateTime.Now;
-            var ExistingHourly = _sqlQueryCollection.Find(x => x.Year==CurrentDate.Value.Year && x.Month == CurrentDate.Value.Month && x.Day == CurrentDate.Value.Day && x.Hour == CurrentDate.Value.Hour && x.DeviceCustomParameterId == DeviceCustomParameterId).FirstOrDefault();
+            var ExistingHourly = _collection.Find(x => x.Year==CurrentDate.Value.Year && x.Month == CurrentDate.Value.Month && x.Day == CurrentDate.Value.Day && x.Hour == CurrentDate.Value.Hour && x.DeviceCustomParameterId == DeviceCustomParameterId).FirstOrDefault();
 
             var NewValue = Convert.ToDouble(DeviceCustomParameterValue);
             if (ExistingHourly == null)
@@ -40,7 +40,7 @@ namespace PharmaCommon.Services.CustomParameterServices
                 p.Max=NewValue;
                 p.Variance=0;
                 p.StandardDeviation=0;
-                _sqlQueryCollection.InsertOne(p);
+                _collection.InsertOne(p);
             }
             else
             {
@@ -48,19 +48,19 @@ namespace PharmaCommon.Services.CustomParameterServices
                 var NewSum = ExistingHourly.Sum + NewValue;
                 var NewAvg = NewSum / NewCount;
 
-                var VarianceTemp = ExistingHourly.Variance * ExistingHourly.Count;
-                var NewVariance = VarianceTemp + ((NewValue - NewAvg) * (NewValue - ExistingHourly.Avg));
+                var OldVarianceSum = ExistingHourly.Variance * ExistingHourly.Count;
+                var NewVarianceSum = OldVarianceSum + ((NewValue - NewAvg) * (NewValue - ExistingHourly.Avg));
 
-                var NewStandardDeviation = Math.Sqrt(Convert.ToDouble(NewVariance / NewCount));
+                var NewStandardDeviation = Math.Sqrt(Convert.ToDouble(NewVarianceSum / NewCount));
                 var CustomParameterHourlyUpdate = Builders<CustomParameterHourly>.Update
                 .Set(x => x.Count, NewCount)
                 .Set(x => x.Sum, NewSum)
                 .Set(x => x.Avg, NewAvg) 
                 .Set(x => x.Min,  NewValue < ExistingHourly.Min ? NewValue : ExistingHourly.Min)
                 .Set(x => x.Max,  NewValue > ExistingHourly.Max ? NewValue : ExistingHourly.Max)
-                .Set(x => x.Variance,  NewVariance / NewCount)
+                .Set(x => x.Variance,  NewVarianceSum / NewCount)
                 .Set(x => x.StandardDeviation, NewStandardDeviation);  
-                _sqlQueryCollection.UpdateOne(x => x.Id == ExistingHourly.Id, CustomParameterHourlyUpdate);
+                _collection.UpdateOne(x => x.Id == ExistingHourly.Id, CustomParameterHourlyUpdate);
             }
 
         }

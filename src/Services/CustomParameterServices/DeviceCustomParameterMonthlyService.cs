@@ -6,11 +6,11 @@ namespace PharmaCommon.Services.CustomParameterServices;
 
 public class DeviceCustomParameterMonthlyService
 {
-    private readonly IMongoCollection<CustomParameterMonthly> _sqlQueryCollection;
+    private readonly IMongoCollection<CustomParameterMonthly> _collection;
 
     public DeviceCustomParameterMonthlyService(IMongoDatabase database)
     {
-        _sqlQueryCollection =
+        _collection =
             database.GetCollection<CustomParameterMonthly>(nameof(CustomParameterMonthly));
     }
 
@@ -18,7 +18,7 @@ public class DeviceCustomParameterMonthlyService
     {
         DateTime? CurrentDate = DateTime.Now;
 
-        var ExistingMonthly = _sqlQueryCollection.Find(x => x.Year == CurrentDate.Value.Year && x.Month == CurrentDate.Value.Month && x.DeviceCustomParameterId == DeviceCustomParameterId).FirstOrDefault();
+        var ExistingMonthly = _collection.Find(x => x.Year == CurrentDate.Value.Year && x.Month == CurrentDate.Value.Month && x.DeviceCustomParameterId == DeviceCustomParameterId).FirstOrDefault();
 
         double DeviceCustomParameterValueAsDouble = Convert.ToDouble(DeviceCustomParameterValue);
 
@@ -39,20 +39,20 @@ public class DeviceCustomParameterMonthlyService
                 StandardDeviation = 0
             };
 
-            _sqlQueryCollection.InsertOne(NewMonthly);
+            _collection.InsertOne(NewMonthly);
         }
         else
         {
             long? UpdatedMonthlyCount = ExistingMonthly.Count + 1;
             double? UpdatedMonthlySum = ExistingMonthly.Sum + DeviceCustomParameterValueAsDouble;
-            double? UpdatedMonthlyAvg = ExistingMonthly.Avg;
+            double? OldMean = ExistingMonthly.Avg;
             double? NumberOfSamples = UpdatedMonthlyCount;
-            double? OldMean = (UpdatedMonthlySum / NumberOfSamples);
+            double? NewMean = (UpdatedMonthlySum / NumberOfSamples);
             double? OldVariance = ExistingMonthly.Variance;
             double? OldSampleSize = ExistingMonthly.Count;
             double? OldVarianceSum = OldVariance * OldSampleSize;
-            double? NewCurrentValueDifferenceFromOldMean = DeviceCustomParameterValueAsDouble - UpdatedMonthlyAvg;
-            double? NewCurrentValueDifferenceFromNewMean = DeviceCustomParameterValueAsDouble - OldMean;
+            double? NewCurrentValueDifferenceFromOldMean = DeviceCustomParameterValueAsDouble - OldMean;
+            double? NewCurrentValueDifferenceFromNewMean = DeviceCustomParameterValueAsDouble - NewMean;
             double? ProductNewCurrentValueDifferenceFromOldAndNewMean = NewCurrentValueDifferenceFromOldMean * NewCurrentValueDifferenceFromNewMean;
             double? UpdatedVarianceSum = OldVarianceSum + ProductNewCurrentValueDifferenceFromOldAndNewMean;
             double? UpdatedVariance = UpdatedVarianceSum / UpdatedMonthlyCount;
@@ -61,7 +61,7 @@ public class DeviceCustomParameterMonthlyService
             var UpdatedMonthly = Builders<CustomParameterMonthly>.Update
                 .Set(x => x.Count, UpdatedMonthlyCount)
                 .Set(x => x.Sum, UpdatedMonthlySum)
-                .Set(x => x.Avg, OldMean)
+                .Set(x => x.Avg, NewMean)
                 .Set(x => x.Min, DeviceCustomParameterValueAsDouble < ExistingMonthly.Min ? DeviceCustomParameterValueAsDouble : ExistingMonthly.Min)
                 .Set(x => x.Max, DeviceCustomParameterValueAsDouble > ExistingMonthly.Max ? DeviceCustomParameterValueAsDouble : ExistingMonthly.Max)
                 .Set(x => x.Variance, UpdatedVariance)
@@ -69,7 +69,7 @@ public class DeviceCustomParameterMonthlyService
 
             Expression<Func<CustomParameterMonthly, bool>> filter = x => x.Id == ExistingMonthly.Id;
 
-            _sqlQueryCollection.UpdateOne(filter, UpdatedMonthly);
+            _collection.UpdateOne(filter, UpdatedMonthly);
         }
     }
 }

@@ -6,11 +6,11 @@ namespace PharmaCommon.Services.CustomParameterServices;
 
 public class DeviceCustomParameterYearlyService
 {
-    private readonly IMongoCollection<CustomParameterYearly> _sqlQueryCollection;
+    private readonly IMongoCollection<CustomParameterYearly> _collection;
 
     public DeviceCustomParameterYearlyService(IMongoDatabase database)
     {
-        _sqlQueryCollection =
+        _collection =
             database.GetCollection<CustomParameterYearly>(nameof(CustomParameterYearly));
     }
 
@@ -18,7 +18,7 @@ public class DeviceCustomParameterYearlyService
     {
         DateTime? CurrentDate = DateTime.Now;
 
-        var ExistingYearly = _sqlQueryCollection.Find(x => x.Year == CurrentDate.Value.Year && x.DeviceCustomParameterId == DeviceCustomParameterId).FirstOrDefault();
+        var ExistingYearly = _collection.Find(x => x.Year == CurrentDate.Value.Year && x.DeviceCustomParameterId == DeviceCustomParameterId).FirstOrDefault();
 
         double DeviceCustomParameterValueAsDouble = Convert.ToDouble(DeviceCustomParameterValue);
 
@@ -38,20 +38,20 @@ public class DeviceCustomParameterYearlyService
                 StandardDeviation = 0,
             };
 
-            _sqlQueryCollection.InsertOne(NewYearly);
+            _collection.InsertOne(NewYearly);
         }
         else
         {
             long? UpdatedYearlyCount = ExistingYearly.Count + 1;
             double? UpdatedYearlySum = ExistingYearly.Sum + DeviceCustomParameterValueAsDouble;
-            double? UpdatedYearlyAvg = ExistingYearly.Avg;
+            double? OldMean = ExistingYearly.Avg;
             double? NumberOfSamples = UpdatedYearlyCount;
-            double? OldMean = (UpdatedYearlySum / NumberOfSamples);
+            double? NewMean = (UpdatedYearlySum / NumberOfSamples);
             double? OldVariance = ExistingYearly.Variance;
             double? OldSampleSize = ExistingYearly.Count;
             double? OldVarianceSum = OldVariance * OldSampleSize;
-            double? NewCurrentValueDifferenceFromOldMean = DeviceCustomParameterValueAsDouble - UpdatedYearlyAvg;
-            double? NewCurrentValueDifferenceFromNewMean = DeviceCustomParameterValueAsDouble - OldMean;
+            double? NewCurrentValueDifferenceFromOldMean = DeviceCustomParameterValueAsDouble - OldMean;
+            double? NewCurrentValueDifferenceFromNewMean = DeviceCustomParameterValueAsDouble - NewMean;
             double? ProductNewCurrentValueDifferenceFromOldAndNewMean = NewCurrentValueDifferenceFromOldMean * NewCurrentValueDifferenceFromNewMean;
             double? UpdatedVarianceSum = OldVarianceSum + ProductNewCurrentValueDifferenceFromOldAndNewMean;
             double? UpdatedVariance = UpdatedVarianceSum / UpdatedYearlyCount;
@@ -60,7 +60,7 @@ public class DeviceCustomParameterYearlyService
             var UpdatedYearly = Builders<CustomParameterYearly>.Update
                 .Set(x => x.Count, UpdatedYearlyCount)
                 .Set(x => x.Sum, UpdatedYearlySum)
-                .Set(x => x.Avg, OldMean)
+                .Set(x => x.Avg, NewMean)
                 .Set(x => x.Min, DeviceCustomParameterValueAsDouble < ExistingYearly.Min ? DeviceCustomParameterValueAsDouble : ExistingYearly.Min)
                 .Set(x => x.Max, DeviceCustomParameterValueAsDouble > ExistingYearly.Max ? DeviceCustomParameterValueAsDouble : ExistingYearly.Max)
                 .Set(x => x.Variance, UpdatedVariance)
@@ -68,7 +68,7 @@ public class DeviceCustomParameterYearlyService
 
             Expression<Func<CustomParameterYearly, bool>> filter = x => x.Id == ExistingYearly.Id;
 
-            _sqlQueryCollection.UpdateOne(filter, UpdatedYearly);
+            _collection.UpdateOne(filter, UpdatedYearly);
         }
     }
 }
